@@ -63,11 +63,10 @@ namespace Example
         /// <summary>
         /// As BepInEx does: adds the plugin to its manager object, and Unity then calls its Start.
         /// </summary>
-        public static DwacridPlugin LoadPlugin()
+        public static void LoadPlugin()
         {
             var plugin = new GameObject("BepInEx_Manager").AddComponent<DwacridPlugin>();
             typeof(DwacridPlugin).GetMethod("Start", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(plugin, null);
-            return plugin;
         }
 
         public static void ReadyCatalog(GameObject[] bodies)

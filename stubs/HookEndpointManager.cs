@@ -32,11 +32,12 @@ namespace MonoMod.RuntimeDetour.HookGen
 
         public static void Remove(MethodBase method, Delegate hook)
         {
-            if (!hooks.TryGetValue(method, out var methodHooks) || methodHooks.LastIndexOf(hook) < 0)
+            var index = hooks.TryGetValue(method, out var methodHooks) ? methodHooks.LastIndexOf(hook) : -1;
+            if (index < 0)
             {
                 return;
             }
-            methodHooks.RemoveAt(methodHooks.LastIndexOf(hook));
+            methodHooks.RemoveAt(index);
             if (methodHooks.Count == 0)
             {
                 hooks.Remove(method);

@@ -5,17 +5,29 @@ namespace Tests
 {
     public class FailureTests
     {
+        private static void AssertFailed(Scenario scenario, string skin, string body, string field)
+        {
+            Assert.Contains($"[Warning:   Dwacrid] Failed to add \"{skin}\" skin to \"{body}\"", scenario.Log);
+            Assert.Contains($"[Warning:   Dwacrid] Field causing issue: {field}", scenario.Log);
+        }
+
+        private static void AssertUnchanged(Scenario scenario, string body)
+        {
+            Assert.Same(scenario.OriginalSkins[body], scenario.ControllerSkins(body));
+            Assert.Same(scenario.OriginalSkins[body], Scenario.CatalogSkins(body));
+        }
+
+        private static int AddedCount(Scenario scenario) => scenario.Bodies.Sum(body => scenario.ControllerSkins(body.name).Length - 1);
+
         [Fact]
         public void TooFewRenderersLeavesThatBodyAsItWasAndAddsTheOtherSkins()
         {
             using (var scenario = new Scenario(bodies => bodies["HuntressBody"] = 10))
             {
-                Assert.Contains("[Warning:   Dwacrid] Failed to add \"Dwuntress\" skin to \"HuntressBody\"", scenario.Log);
-                Assert.Contains("[Warning:   Dwacrid] Field causing issue: Renderer Infos", scenario.Log);
+                AssertFailed(scenario, "Dwuntress", "HuntressBody", "Renderer Infos");
                 Assert.Contains("[Error  :   Dwacrid] System.IndexOutOfRangeException", scenario.Log);
-                Assert.Same(scenario.OriginalSkins["HuntressBody"], scenario.ControllerSkins("HuntressBody"));
-                Assert.Same(scenario.OriginalSkins["HuntressBody"], Scenario.CatalogSkins("HuntressBody"));
-                Assert.Equal(14, scenario.Bodies.Sum(body => scenario.ControllerSkins(body.name).Length - 1));
+                AssertUnchanged(scenario, "HuntressBody");
+                Assert.Equal(14, AddedCount(scenario));
             }
         }
 
@@ -24,9 +36,8 @@ namespace Tests
         {
             using (var scenario = new Scenario(bodies => bodies.Remove("CrocoBody")))
             {
-                Assert.Contains("Failed to add \"DwacridSkin\" skin to \"CrocoBody\"", scenario.Log);
-                Assert.Contains("Field causing issue: Object reference not set to an instance of an object.", scenario.Log);
-                Assert.Equal(14, scenario.Bodies.Sum(body => scenario.ControllerSkins(body.name).Length - 1));
+                AssertFailed(scenario, "DwacridSkin", "CrocoBody", "Object reference not set to an instance of an object.");
+                Assert.Equal(14, AddedCount(scenario));
             }
         }
 
@@ -35,11 +46,9 @@ namespace Tests
         {
             using (var scenario = new Scenario(bodies => bodies["EngiTurretBody"] = 0))
             {
-                Assert.Contains("Failed to add \"DwengineerSkin\" skin to \"EngiBody\"", scenario.Log);
-                Assert.Contains("Field causing issue: Minion Skin Replacements", scenario.Log);
+                AssertFailed(scenario, "DwengineerSkin", "EngiBody", "Minion Skin Replacements");
                 Assert.Contains("System.InvalidOperationException", scenario.Log);
-                Assert.Same(scenario.OriginalSkins["EngiBody"], scenario.ControllerSkins("EngiBody"));
-                Assert.Same(scenario.OriginalSkins["EngiBody"], Scenario.CatalogSkins("EngiBody"));
+                AssertUnchanged(scenario, "EngiBody");
             }
         }
     }
